@@ -1,0 +1,8 @@
+namespace Galneria.Core
+{
+    public interface IOperationResult
+    {
+        OperationResultType ResultType { get;}
+        string Message { get;}
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galneria.Core
+{
+    public interface IStatus
+    {
+        void Update( string message, int progress );
+    }
+}

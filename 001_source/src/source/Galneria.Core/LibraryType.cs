@@ -1,0 +1,9 @@
+namespace Galneria.Core
+{
+    public enum LibraryType
+    {
+        WindowsMedia,
+        iTunes,
+        Unknown,
+    }
+}

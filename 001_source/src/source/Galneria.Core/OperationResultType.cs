@@ -1,0 +1,9 @@
+namespace Galneria.Core
+{
+    public enum OperationResultType
+    {
+        Track,
+        Playlist,
+        Library,
+    }
+}

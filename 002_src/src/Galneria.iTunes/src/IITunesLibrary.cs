@@ -1,0 +1,10 @@
+using Galneria.Core;
+
+namespace Galneria.iTunes
+{
+	public interface IITunesLibrary
+	{		
+		void MarkOnlyPlaylistTracks(IStatus status);
+		void QuitApplication();
+	}
+}

@@ -1,0 +1,11 @@
+namespace Galneria.WindowsMedia
+{
+    using WMPLib;
+
+    public interface IWindowsMediaProvider
+    {
+        IWMPMediaCollection MediaCollection { get; }
+
+        IWMPPlaylistCollection PlaylistCollection { get; }
+    }
+}
