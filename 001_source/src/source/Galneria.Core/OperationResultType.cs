@@ -5,5 +5,8 @@ namespace Galneria.Core
         Track,
         Playlist,
         Library,
+        Error,
+        Warning,
+        Fatal,
     }
 }

@@ -30,7 +30,7 @@ namespace Galneria.iTunes
 			LoadLibraryFromXml();
 		}
 		
-		public LibraryType LibraryType { get { return Galneria.Core.LibraryType.ITunes; } }
+		public LibraryType LibraryType { get { return Galneria.Core.LibraryType.iTunes; } }
 		public string Name { get { return "iTunes"; } }
 		
 		public IEnumerable<IPlaylist> Playlists { get { return playlists; } }
