@@ -31,6 +31,7 @@ namespace Galneria.iTunes
 		
 		public void Quit()
 		{
+			theApp.Quit();
 		}
 		
 		private bool iTunesAppIsRunning
