@@ -10,90 +10,39 @@ using Xunit;
 
 namespace Galneria.Tests
 {
-    public class ITunesTests : IDisposable
+    public class ITunesTests : LibraryTests
     {
-        private readonly MediaFolder media = new MediaFolder();
         private readonly ITunesProvider provider = new ITunesProvider();
-        private readonly ITunesLibrary library;
-        private readonly Track one;
-        private readonly Track two;
 
-        public ITunesTests()
+        public ITunesTests() : base("iTunes", LibraryType.iTunes)
         {
-            library = new ITunesLibrary(provider);
-            one = media.Tagged("one.wav", "Artist", "One", "Album", 1);
-            two = media.Tagged("two.wav", "Other", "Two", "Record", 2);
         }
 
-        public void Dispose()
+        protected override ILibrary Open()
         {
-            media.Dispose();
+            return new ITunesLibrary(provider);
         }
 
-        private static Playlist Mix(string name, params ITrack[] tracks)
-        {
-            return new Playlist(name, new List<ITrack>(tracks));
-        }
-
-        [Fact]
-        public void LibraryListsUserPlaylistsWithTheirTracks()
-        {
-            library.AddPlaylist(Mix("Mix", one, two));
-            library.Reset();
-
-            IPlaylist playlist = library.GetPlaylist("MIX");
-            Assert.Equal(new[] { playlist }, library.Playlists);
-            Assert.Equal(MediaFolder.Describe(new[] { one, two }), MediaFolder.Describe(playlist.Tracks));
-            Assert.Equal(MediaFolder.Describe(new[] { one, two }), MediaFolder.Describe(library.Tracks));
-            Assert.Equal(MediaFolder.Describe(new[] { one, two }), MediaFolder.Describe(new ITunesLibrary(provider).GetPlaylist("mix").Tracks));
-            Assert.Equal("iTunes", library.Name);
-            Assert.Equal(LibraryType.iTunes, library.LibraryType);
-        }
+        private ITunesLibrary ITunes { get { return (ITunesLibrary)library; } }
 
         [Fact]
         public void AllTracksListsEveryTrackOfLibrary()
         {
             library.AddPlaylist(Mix("Mix", one, two));
 
-            Assert.Equal(MediaFolder.Describe(new[] { one, two }), MediaFolder.Describe(library.AllTracks));
-        }
-
-        [Fact]
-        public void AddPlaylistRaisesChangedAndWarnsOfTrackThatCannotBeAdded()
-        {
-            int changed = 0;
-            library.Changed += delegate { changed++; };
-            Track missing = new Track("Nobody", "Missing", "None", 3, Path.Combine(media.Folder, "missing.wav"));
-
-            Assert.Empty(library.AddPlaylist(Mix("Good", one)));
-            IOperationResult warning = Assert.Single(library.AddPlaylist(Mix("Mix", one, missing, two)));
-
-            Assert.Equal(OperationResultType.Warning, warning.ResultType);
-            Assert.Contains("Missing (Nobody)", warning.Message);
-            Assert.Contains(missing.Path, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Galneria.log")));
-            Assert.Equal(2, changed);
-            library.Reset();
-            Assert.Equal(MediaFolder.Describe(new[] { one, two }), MediaFolder.Describe(library.GetPlaylist("Mix").Tracks));
-        }
-
-        [Fact]
-        public void AddTrackPutsFileIntoLibrary()
-        {
-            library.AddTrack(one);
-
-            Assert.Equal(MediaFolder.Describe(new[] { one }), MediaFolder.Describe(library.AllTracks));
+            Assert.Equal(Describe(one, two), Describe(library.AllTracks));
         }
 
         [Fact]
         public void MarkOnlyPlaylistTracksDisablesTracksInNoPlaylistAndReportsProgress()
         {
-            Track alone = media.Tagged("alone.wav", "Solo", "Alone", "Single", 1);
+            Track alone = Tagged("alone.wav", "Solo", "Alone", "Single", 1);
             library.AddPlaylist(Mix("Mix", one, two));
             library.AddTrack(alone);
             library.Reset();
             List<string> updates = new List<string>();
 
-            library.MarkOnlyPlaylistTracks(new Status(updates));
+            ITunes.MarkOnlyPlaylistTracks(new Status(updates));
 
             IEnumerable<string> enabled = provider.LibraryPlaylist.Tracks.Cast<IITFileOrCDTrack>().Select(t => t.Name + "=" + t.Enabled);
             Assert.Equal(new[] { "One=True", "Two=True", "Alone=False" }, enabled);
@@ -103,7 +52,7 @@ namespace Galneria.Tests
         [Fact]
         public void QuitApplicationClosesITunes()
         {
-            library.QuitApplication();
+            ITunes.QuitApplication();
 
             Assert.Throws<COMException>(() => library.AllTracks);
             IOperationResult error = Assert.Single(library.AddPlaylist(Mix("Mix", one)));
@@ -113,7 +62,7 @@ namespace Galneria.Tests
         [Fact]
         public void XmlLibraryHelperReadsTracksAndPlainPlaylistsOfLibraryXml()
         {
-            string xmlPath = Path.Combine(media.Folder, "iTunes Music Library.xml");
+            string xmlPath = Path.Combine(folder, "iTunes Music Library.xml");
             File.WriteAllText(xmlPath, @"<?xml version=""1.0"" encoding=""UTF-8""?>
 <!DOCTYPE plist PUBLIC ""-//Apple Computer//DTD PLIST 1.0//EN"" ""http://www.apple.com/DTDs/PropertyList-1.0.dtd"">
 <plist version=""1.0"">
@@ -153,10 +102,10 @@ namespace Galneria.Tests
 
                 string[] first = { "Artist|First Song|Album|1|/music/My Songs/First Song.mp3" };
                 string[] second = { "|Second||0|/music/Second.mp3" };
-                Assert.Equal(first.Concat(second), MediaFolder.Describe(helper.Tracks));
+                Assert.Equal(first.Concat(second), Describe(helper.Tracks));
                 IPlaylist mix = Assert.Single(helper.Playlists);
                 Assert.Equal("Mix", mix.Name);
-                Assert.Equal(second.Concat(first), MediaFolder.Describe(mix.Tracks));
+                Assert.Equal(second.Concat(first), Describe(mix.Tracks));
             }
             finally
             {
