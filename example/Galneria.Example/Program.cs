@@ -33,15 +33,15 @@ namespace Galneria.Example
 
             foreach (string file in libraryFiles)
             {
-                windowsMedia.AddTrack(new Track(string.Empty, Path.GetFileName(file), string.Empty, 0, Path.GetFullPath(file)));
-                iTunes.AddTrack(new Track(string.Empty, Path.GetFileName(file), string.Empty, 0, Path.GetFullPath(file)));
+                windowsMedia.AddTrack(FileTrack(file));
+                iTunes.AddTrack(FileTrack(file));
                 Console.WriteLine("Added {0} to both libraries", file);
             }
 
             Playlist playlist = new Playlist(args[0]);
             foreach (string file in playlistFiles)
             {
-                playlist.AddTrack(new Track(string.Empty, Path.GetFileName(file), string.Empty, 0, Path.GetFullPath(file)));
+                playlist.AddTrack(FileTrack(file));
             }
             Console.WriteLine("Adding playlist {0} to {1}", playlist.Name, windowsMedia.Name);
             PrintResults(windowsMedia.AddPlaylist(playlist));
@@ -89,6 +89,12 @@ namespace Galneria.Example
 
             iTunes.QuitApplication();
             Console.WriteLine("Asked {0} to quit", iTunes.Name);
+        }
+
+        // a track of the file's full path, named after the file, for the libraries to read its tags
+        private static Track FileTrack(string file)
+        {
+            return new Track(string.Empty, Path.GetFileName(file), string.Empty, 0, Path.GetFullPath(file));
         }
 
         private static void PrintResults(IEnumerable<IOperationResult> results)

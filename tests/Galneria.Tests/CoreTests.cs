@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using Galneria.Core;
 using Galneria.Core.UI;
 using Galneria.iTunes;
@@ -73,7 +74,8 @@ namespace Galneria.Tests
 
             GalneriaLog.WriteLine(message);
 
-            string[] added = File.ReadAllText(logPath).Substring((int)before).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            byte[] log = File.ReadAllBytes(logPath);
+            string[] added = Encoding.UTF8.GetString(log, (int)before, log.Length - (int)before).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             DateTime time;
             Assert.True(DateTime.TryParse(added[0], out time));
             Assert.Equal(new[] { message, "", "" }, new[] { added[1], added[2], added[3] });
