@@ -130,9 +130,9 @@ namespace Galneria.WindowsMedia
                 }
             }
 
-            if(changedEvent != null)
+            if(Changed != null)
             {
-                changedEvent(this, null);
+                Changed(this, null);
             }
 
             return results;
@@ -159,13 +159,7 @@ namespace Galneria.WindowsMedia
             LoadLibraryInfo();
         }
 
-		public event EventHandler Changed
-		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			add { changedEvent += value; }
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			remove { changedEvent -= value; }
-		}
+		public event EventHandler Changed;
 
 		#region Private Methods
 
@@ -228,12 +222,6 @@ namespace Galneria.WindowsMedia
 				throw exc;
 			}
 		}
-
-		#endregion
-
-		#region Fields
-
-        private EventHandler changedEvent;
 
 		#endregion
     }
