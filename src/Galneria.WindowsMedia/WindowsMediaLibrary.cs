@@ -60,8 +60,6 @@ namespace Galneria.WindowsMedia
                 for(int index = 0; index < allMusic.count; index++)
                 {
                     IWMPMedia track = allMusic[index];
-                    string mediaType = track.getItemInfo("MediaType");
-                    string fileType = track.getItemInfo("FileType");
                     string artist = track.getItemInfo(ArtistKey);
                     string title = track.getItemInfo(TitleKey);
                     string album = track.getItemInfo(AlbumKey);
