@@ -115,8 +115,8 @@ namespace Galneria.iTunes
 				XmlNode nameNode = playlistNode.SelectSingleNode("key[.='Name']");
 				string name = nameNode == null ? string.Empty : nameNode.NextSibling.FirstChild.Value;				
 				
-				if (string.Compare(name, "Library", true, CultureInfo.CurrentCulture) != 0
-					&& string.Compare(name, "Music", true, CultureInfo.CurrentCulture) != 0)
+				if (string.Compare(name, ITunesLibrary.MainPlaylistName, true, CultureInfo.CurrentCulture) != 0
+					&& string.Compare(name, ITunesLibrary.AllMusicPlaylistName, true, CultureInfo.CurrentCulture) != 0)
 				{
 					IPlaylist playlist = new Playlist(nameNode.NextSibling.FirstChild.Value);
 					
