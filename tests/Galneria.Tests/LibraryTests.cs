@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galneria.Tests
 {
-    // The jobs that both libraries offer, run on each through its subclass,
+    // What both libraries offer, run on each through its subclass,
     // on small WAV files in a temp folder, tagged with TagLibSharp as a media player reads them.
     public abstract class LibraryTests : IDisposable
     {
